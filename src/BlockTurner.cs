@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no logic of its own.
+/// </summary>
+public class BlockTurner : MonoBehaviour {
+
+}

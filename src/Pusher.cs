@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Pusher : MonoBehaviour {
+	
+	public MoveDirection pushDirection;
+	
+}

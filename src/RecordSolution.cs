@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RecordSolution : MonoBehaviour {
+	void Start () {
+		this.gameObject.SetActive(false);
+	}
+}
