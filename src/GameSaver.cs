@@ -278,9 +278,10 @@ public class GameSaver : MonoBehaviour{
 
 	public void save_moves_needed(int level,int two_stars,int three_stars){
 
-		// Changes only the in-memory table; nothing here writes it to disk.
+		// Written to the Resources file, so the thresholds hold at the next start.
 		resource_data[key(level),(int)dirs.MIN_MOVES_2] = two_stars;
 		resource_data[key(level),(int)dirs.MIN_MOVES_3] = three_stars;
+		ES2.Save2DArray<int>(resource_data,Application.dataPath + "/Resources/resource_data.bytes");
 	}
 
 	public int stars_for_range(int start_level,int end_level){

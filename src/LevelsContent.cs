@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using ChartboostSDK;
-using UnityEngine.Advertisements;
 using UnityEngine.UI.Extensions;
 
 /// <summary>
@@ -299,8 +298,7 @@ public class LevelsContent : MonoBehaviour, ChartBoostListener,PurchaserListener
 			// Copied into a local so each lambda keeps its own level rather than the final value
 			// of the counter.
 			int local_counter = level_count;
-			// Listeners are added every time the page loads, so a reloaded page fires the handler
-			// once per load.
+			but.GetComponent<Button>().onClick.RemoveAllListeners();
 			but.GetComponent<Button>().onClick.AddListener(() => {button_load_level(local_counter);});
 
 			level_count++;

@@ -1,0 +1,6 @@
+public enum MoveDirection {
+	Up,
+	Down,
+	Left,
+	Right
+}

@@ -1,0 +1,3 @@
+public interface MovesObserver {
+	void all_moves_done();
+}

@@ -1,0 +1,4 @@
+public interface PurchaserListener {
+	void purchase_completed();
+	void purchase_failed();
+}

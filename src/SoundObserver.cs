@@ -1,0 +1,3 @@
+public interface SoundObserver {
+	void state_changed(bool sound_enabled);
+}
