@@ -33,6 +33,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, prefab, message and static engine state: a fresh process.</summary>
         public static void Reset()
         {
+            foreach (var o in objects.Concat(prefabs.Values))
+            {
+                o.destroyed = true;
+                o.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear(); toDestroy.Clear(); routines.Clear(); invokes.Clear(); touchFrames.Clear(); prefabs.Clear();
             pendingScene = null; frame = 0; Time.time = 0; SceneManager.active = default; Debug.lines.Clear();
         }
@@ -336,6 +341,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
+            Subtree().Where(o => includeInactive || o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).ToArray();
+
         public T GetComponentInChildren<T>()
         {
             if (!activeInHierarchy) return default;
@@ -387,6 +397,7 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component

@@ -2,6 +2,7 @@
 // the builder's products. Every purchase answers unpaid (OnPurchaseFailed); only a test's own call
 // (PaysForTests, visible to the test project alone) makes it pay, through ProcessPurchase.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -40,7 +41,14 @@ namespace UnityEngine.Purchasing
         public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
     }
 
-    public class IDs : Dictionary<string, string> { }
+    /// <summary>A product's identifier in each store, by store name.</summary>
+    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    {
+        readonly Dictionary<string, string> byStore = new Dictionary<string, string>();
+        public void Add(string id, params string[] stores) { foreach (var s in stores) byStore[s] = id; }
+        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => byStore.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
 
     public class ProductDefinition
     {
@@ -74,7 +82,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            string storeId = storeIDs.FirstOrDefault(p => p.Value == GooglePlay.Name).Key ?? id;
+            string storeId = storeIDs.FirstOrDefault(p => p.Key == GooglePlay.Name).Value ?? id;
             products.all.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = storeId, type = type } });
             return this;
         }
