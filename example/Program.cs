@@ -79,7 +79,7 @@ public static class Host
             var menu = t.GetComponent<Menu>();
             if (menu != null && menu.GetComponent<Animator>().lastTrigger != "Open") return false;
             var snap = t.parent == null ? null : t.parent.parent?.GetComponent<HorizontalScrollSnap>();
-            if (t.GetComponent<PageManager>() != null && snap != null && t.parent.GetChild(snap.CurrentScreen()) != t) return false;
+            if (snap != null && t.parent.GetChild(snap.CurrentScreen()) != t) return false;
         }
         return true;
     }
@@ -103,7 +103,7 @@ public static class Host
         var field = GameObject.FindWithTag("Field");
         if (field != null) screen.Append(Board(field.transform));
         var texts = visible.Select(o => o.GetComponent<Text>()).Where(t => t != null && t.text != string.Empty && Reachable(t.transform) && t.transform.parent?.parent?.GetComponent<LevelButton>() == null);
-        screen.Append("texts: " + string.Join(" | ", texts.Select(t => t.name + ": " + t.text)) + "\n");
+        if (texts.Any()) screen.Append("texts: " + string.Join(" | ", texts.Select(t => t.name + ": " + t.text)) + "\n");
         var menus = visible.Select(o => o.GetComponent<Menu>()).Where(m => m != null && m.GetComponent<Animator>().lastTrigger == "Open");
         if (menus.Any()) screen.Append("menu: " + string.Join(", ", menus.Select(m => m.name)) + "\n");
         var stars = visible.Select(o => o.GetComponent<StarManager>()).FirstOrDefault(s => s != null);
@@ -119,6 +119,10 @@ public static class Host
         if (image != null) screen.Append("background image: " + image.current_background.GetComponent<Image>().sprite.name + "\n");
         var sound = visible.Select(o => o.GetComponent<SpriteSwitchButton>()).FirstOrDefault(b => b != null);
         if (sound != null) screen.Append("sound button: " + sound.GetComponent<Image>().sprite?.name + "\n");
+        var hand = GameObject.Find("HintHand")?.GetComponent<Animator>();
+        if (hand != null && Directions.Contains(hand.lastTrigger)) screen.Append("hint: swipe " + hand.lastTrigger + "\n");
+        var game = GameObject.FindWithTag("GameManager")?.GetComponent<GameManager>();
+        if (game != null && game.field_materials[0].color.a < 0.99f) screen.Append("field: " + Math.Max(0, Math.Round(game.field_materials[0].color.a * 100)) + "% visible\n");
         var help = GameObject.Find("NeedHelp");
         if (help != null && help.GetComponent<Animator>().lastTrigger == "show") screen.Append("help button: Need help?\n");
         screen.Append("buttons: " + string.Join(" ", Buttons().Select(b => b.name).Distinct().Where(n => !n.StartsWith("Level"))) + "\n");

@@ -27,7 +27,7 @@ public static class Scenes
         ("N . D|# . .|N . n", 4, 2),
     };
 
-    static Material spriteMaterial, fieldMaterial, blockMaterial, menuMaterial, tutorialField, tutorialBlock;
+    static Material spriteMaterial, fieldMaterial, blockMaterial, tutorialField, tutorialBlock;
     static Sprite[] numbers, backgrounds;
     static Sprite starFull, starEmpty, soundOn, soundOff;
     static AudioMixer mixer;
@@ -42,7 +42,7 @@ public static class Scenes
     public static void Install()
     {
         spriteMaterial = new Material(); fieldMaterial = new Material(); blockMaterial = new Material();
-        menuMaterial = new Material(); tutorialField = new Material(); tutorialBlock = new Material();
+        tutorialField = new Material(); tutorialBlock = new Material();
         numbers = Enumerable.Range(1, 9).Select(n => new Sprite { name = "" + n }).ToArray();
         backgrounds = Enumerable.Range(1, 3).Select(n => new Sprite { name = "background " + n }).ToArray();
         starFull = new Sprite { name = "star full" }; starEmpty = new Sprite { name = "star empty" };
@@ -353,7 +353,7 @@ public static class Scenes
         var ui = canvas.gameObject.AddComponent<InGameCanvas>();
         var menus = canvas.GetComponent<MenuManager>();
         var t = canvas.transform;
-        menus.gameMaterial = menuMaterial;
+        menus.gameMaterial = fieldMaterial;
         ui.level_text = Label("Level", t);
         ui.movesText = Label("Moves", t, "0");
         ui.time_text = Label("Time", t);

@@ -30,15 +30,12 @@ namespace UnityEngine
         public static Func<string, Action> Scenes = name => null;
         public const float FrameTime = 0.02f;
 
-        /// <summary>Forgets every object, prefab, message and static engine state: a fresh process.</summary>
+        /// <summary>Unloads every object and forgets the prefabs and the engine's state: a fresh process.</summary>
         public static void Reset()
         {
-            foreach (var o in objects.Concat(prefabs.Values))
-            {
-                o.destroyed = true;
-                o.components.ForEach(c => c.destroyed = true);
-            }
-            objects.Clear(); toDestroy.Clear(); routines.Clear(); invokes.Clear(); touchFrames.Clear(); prefabs.Clear();
+            foreach (var o in objects.Where(o => o.transform.parent == null).ToList()) DestroyNow(o);
+            foreach (var o in prefabs.Values) o.destroyed = true;
+            toDestroy.Clear(); routines.Clear(); invokes.Clear(); touchFrames.Clear(); prefabs.Clear();
             pendingScene = null; frame = 0; Time.time = 0; SceneManager.active = default; Debug.lines.Clear();
         }
 
