@@ -35,11 +35,12 @@ public abstract class GameTest : IDisposable
         screen = Host.Screen();
     }
 
-    /// <summary>Runs the commands and returns every screen they printed.</summary>
+    /// <summary>Runs the commands and returns every screen they printed; screen is the last.</summary>
     protected string Do(params string[] commands)
     {
-        screen = string.Concat(commands.Select(Host.Command));
-        return screen;
+        var screens = commands.Select(Host.Command).ToList();
+        screen = screens.Last();
+        return string.Concat(screens);
     }
 
     /// <summary>From the start screen of a new save to the level selection (through Skip).</summary>
