@@ -103,7 +103,11 @@ namespace UnityEngine
             }
             foreach (var r in routines.Where(r => !r.endOfFrame && r.frame < frame && r.at <= Time.time + 1e-4f).ToList()) r.Step();
             Input.current = new Touch[0];
-            foreach (var o in toDestroy.ToList()) DestroyNow(o as GameObject ?? ((Component)o).gameObject);
+            foreach (var o in toDestroy.ToList())
+            {
+                if (o is GameObject go) DestroyNow(go);
+                else DestroyNow((Component)o);
+            }
             toDestroy.Clear();
             foreach (var r in routines.Where(r => r.endOfFrame).ToList()) r.Step();
             if (pendingScene != null)
@@ -132,18 +136,21 @@ namespace UnityEngine
         internal static void DestroyNow(GameObject go)
         {
             if (go.destroyed) return;
-            bool active = go.activeInHierarchy;
             foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-            foreach (var c in go.components.ToList())
-            {
-                if (c.awoken && active && !(c is Behaviour b && !b.enabled)) Send(c, "OnDisable");
-                if (c.awoken) Send(c, "OnDestroy");
-                c.destroyed = true;
-            }
+            foreach (var c in go.components.ToList()) DestroyNow(c);
             go.destroyed = true;
             go.transform._parent?.children.Remove(go.transform);
             objects.Remove(go);
             routines.RemoveAll(r => r.owner.gameObject == go);
+        }
+
+        static void DestroyNow(Component c)
+        {
+            if (c.destroyed) return;
+            if (c.awoken && c.gameObject.activeInHierarchy && !(c is Behaviour b && !b.enabled)) Send(c, "OnDisable");
+            if (c.awoken) Send(c, "OnDestroy");
+            c.destroyed = true;
+            routines.RemoveAll(r => r.owner == c);
         }
 
         /// <summary>Calls a script message (Awake, Start, Update, ...) if the script declares it.</summary>

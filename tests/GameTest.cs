@@ -33,6 +33,7 @@ public abstract class GameTest : IDisposable
         GlobalVariables.LEVELMANAGER_load_level = -1;
         Host.Launch(Data, Saves);
         screen = Host.Screen();
+        Assert.DoesNotContain("Exception:", screen);
     }
 
     /// <summary>Runs the commands and returns every screen they printed; screen is the last.</summary>
@@ -40,6 +41,7 @@ public abstract class GameTest : IDisposable
     {
         var screens = commands.Select(Host.Command).ToList();
         screen = screens.Last();
+        Assert.DoesNotContain("Exception:", string.Concat(screens));
         return string.Concat(screens);
     }
 
