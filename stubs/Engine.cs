@@ -126,11 +126,13 @@ namespace UnityEngine
         internal static IEnumerable<Component> ActiveComponents() =>
             objects.Where(o => o.activeInHierarchy && !o.destroyed).SelectMany(o => o.components);
 
+        internal static bool Enabled(Component c) => !(c is Behaviour b) || b.enabled;
+
         internal static void Awaken(Component c)
         {
             c.awoken = true;
             Send(c, "Awake");
-            if (c.gameObject.activeInHierarchy && !(c is Behaviour b && !b.enabled)) Send(c, "OnEnable");
+            if (c.gameObject.activeInHierarchy && Enabled(c)) Send(c, "OnEnable");
         }
 
         internal static void DestroyNow(GameObject go)
@@ -147,7 +149,7 @@ namespace UnityEngine
         static void DestroyNow(Component c)
         {
             if (c.destroyed) return;
-            if (c.awoken && c.gameObject.activeInHierarchy && !(c is Behaviour b && !b.enabled)) Send(c, "OnDisable");
+            if (c.awoken && c.gameObject.activeInHierarchy && Enabled(c)) Send(c, "OnDisable");
             if (c.awoken) Send(c, "OnDestroy");
             c.destroyed = true;
             routines.RemoveAll(r => r.owner == c);
@@ -373,9 +375,8 @@ namespace UnityEngine
             {
                 foreach (var c in go.components.ToList())
                 {
-                    bool enabled = !(c is Behaviour b && !b.enabled);
                     if (value && !c.awoken) Engine.Awaken(c);
-                    else if (c.awoken && enabled) Engine.Send(c, value ? "OnEnable" : "OnDisable");
+                    else if (c.awoken && Engine.Enabled(c)) Engine.Send(c, value ? "OnEnable" : "OnDisable");
                 }
                 if (!value) Engine.routines.RemoveAll(r => r.owner.gameObject == go);
             }
