@@ -50,8 +50,9 @@ public static class Host
 
     public static void Swipe(MoveDirection direction)
     {
-        var d = direction == MoveDirection.Up ? new Vector2(0, 1) : direction == MoveDirection.Down ? new Vector2(0, -1)
-            : direction == MoveDirection.Left ? new Vector2(-1, 0) : new Vector2(1, 0);
+        // The game's grid step (row, column) turned into a screen direction (x right, y up).
+        Vector2i step = direction.toVector2i();
+        var d = new Vector2(step.y, -step.x);
         Engine.Swipe(new Vector2(540 - d.x * 300, 960 - d.y * 300), new Vector2(540 + d.x * 300, 960 + d.y * 300));
     }
 
@@ -69,8 +70,8 @@ public static class Host
         return true;
     }
 
-    static IQueryable<Button> Buttons() => Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Button>())
-        .Where(b => b != null && b.interactable && Reachable(b.transform)).AsQueryable();
+    static System.Collections.Generic.IEnumerable<Button> Buttons() => Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Button>())
+        .Where(b => b != null && b.interactable && Reachable(b.transform));
 
     static bool Reachable(Transform t)
     {
