@@ -107,18 +107,18 @@ public static class Host
         if (texts.Any()) screen.Append("texts: " + string.Join(" | ", texts.Select(t => t.name + ": " + t.text)) + "\n");
         var menus = visible.Select(o => o.GetComponent<Menu>()).Where(m => m != null && m.GetComponent<Animator>().lastTrigger == "Open");
         if (menus.Any()) screen.Append("menu: " + string.Join(", ", menus.Select(m => m.name)) + "\n");
-        var stars = visible.Select(o => o.GetComponent<StarManager>()).FirstOrDefault(s => s != null);
+        var stars = UnityEngine.Object.FindObjectOfType<StarManager>();
         if (stars != null && menus.Any(m => m.name == "GameOverMenu"))
         {
             screen.Append("stars: " + Enumerable.Range(0, stars.transform.childCount).Count(i => stars.transform.GetChild(i).GetComponent<Image>().sprite == stars.star_full) + " of 3\n");
         }
-        var snap = visible.Select(o => o.GetComponent<HorizontalScrollSnap>()).FirstOrDefault(s => s != null);
+        var snap = UnityEngine.Object.FindObjectOfType<HorizontalScrollSnap>();
         if (snap != null) screen.Append(Page(snap));
-        var background = visible.Select(o => o.GetComponent<Background>()).FirstOrDefault(b => b != null);
+        var background = UnityEngine.Object.FindObjectOfType<Background>();
         if (background != null) screen.Append("background colour: page " + (Array.FindIndex(Scenes.pageColors, c => c == background.GetComponent<Image>().color) + 1) + "\n");
-        var image = visible.Select(o => o.GetComponent<BackgroundImageLoader>()).FirstOrDefault(b => b != null);
+        var image = UnityEngine.Object.FindObjectOfType<BackgroundImageLoader>();
         if (image != null) screen.Append("background image: " + image.current_background.GetComponent<Image>().sprite.name + "\n");
-        var sound = visible.Select(o => o.GetComponent<SpriteSwitchButton>()).FirstOrDefault(b => b != null);
+        var sound = UnityEngine.Object.FindObjectOfType<SpriteSwitchButton>();
         if (sound != null) screen.Append("sound button: " + sound.GetComponent<Image>().sprite?.name + "\n");
         var hand = GameObject.Find("HintHand")?.GetComponent<Animator>();
         if (hand != null && Directions.Contains(hand.lastTrigger)) screen.Append("hint: swipe " + hand.lastTrigger + "\n");

@@ -76,7 +76,13 @@ namespace UnityEngine
             {
                 building = false;
             }
-            foreach (var go in objects.Skip(first).ToList())
+            AwakenAll(objects.Skip(first).ToList());
+        }
+
+        /// <summary>Awakens the components of the new objects that are active, in creation order.</summary>
+        internal static void AwakenAll(List<GameObject> created)
+        {
+            foreach (var go in created)
             {
                 foreach (var c in go.components.ToList())
                 {
@@ -143,7 +149,6 @@ namespace UnityEngine
             go.destroyed = true;
             go.transform._parent?.children.Remove(go.transform);
             objects.Remove(go);
-            routines.RemoveAll(r => r.owner.gameObject == go);
         }
 
         static void DestroyNow(Component c)
@@ -274,13 +279,7 @@ namespace UnityEngine
                     }
                 }
             }
-            if (!Engine.building)
-            {
-                foreach (var go in map.Values.OfType<GameObject>().ToList())
-                {
-                    foreach (var c in go.components.ToList()) if (!c.awoken && go.activeInHierarchy) Engine.Awaken(c);
-                }
-            }
+            if (!Engine.building) Engine.AwakenAll(map.Values.OfType<GameObject>().ToList());
             return original is GameObject ? (T)(Object)clone : (T)(Object)clone.GetComponent(original.GetType());
         }
 
