@@ -172,6 +172,7 @@ public class GameSaver : MonoBehaviour{
 
 	public void unlock_all_leves(){
 		unlock_levels(0,user_data.GetLength(0)-1);
+		set_first_levels_playable_if_unlocked();
 	}
 
 	/// <summary>
