@@ -115,6 +115,7 @@ public class GameManager : MonoBehaviour, ChartBoostListener, PurchaserListener
     /// </summary>
     public void reward_video_closed(){
         if(reward_watched){
+            reward_watched = false;
             inGame_canvas.start_solution();
         }
     }

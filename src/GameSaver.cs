@@ -37,6 +37,12 @@ public class GameSaver : MonoBehaviour{
 	}
 
 	void Awake(){
+		// A scene loaded again brings its own copy; the live instance stays the only one.
+		if(_instance != null && _instance != this){
+			Destroy(this);
+			return;
+		}
+		_instance = this;
 		DontDestroyOnLoad(this);
 
 		// First launch creates the default table; later launches load it and resize it if the

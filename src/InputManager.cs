@@ -118,7 +118,7 @@ public class InputManager : MonoBehaviour, MovesObserver {
 			recorded_moves.Add((int)dir);
 		}
 
-		if(show_solution){
+		if(show_solution && solution_moves.Count > 0){
 			if(solution_moves[0] != (int)dir){
 				return;
 			}

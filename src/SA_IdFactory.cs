@@ -6,6 +6,7 @@ using System.Linq;
 public class SA_IdFactory  {
 	
 	private const string PP_ID_KEY = "SA_IdFactory_Key";
+	private static System.Random random = new System.Random();
 
 	/// <summary>
 	/// Every read increments and saves the counter, so ids start at 1 and keep rising across
@@ -34,7 +35,6 @@ public class SA_IdFactory  {
 	public static string RandomString {
 		get  {
 			var chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-			var random = new System.Random();
 			var result = new string(
 				Enumerable.Repeat(chars, 8)
 					.Select(s => s[random.Next(s.Length)])

@@ -44,7 +44,7 @@ public class SceneLoadingManager : MonoBehaviour {
 		
 	public void LoadNextLevel()
 	{
-		LoadSceneLevel(scene_order[index_for_scenename(SceneManager.GetActiveScene().name)+1]);
+		LoadSceneLevel(index_for_scenename(SceneManager.GetActiveScene().name)+1);
 	}
 	
 	public void LoadScene(string name)

@@ -77,6 +77,11 @@ public class TutorialFieldManager : MonoBehaviour {
                         current_child.GetComponent<FieldElement>().pos = new Vector2i(i, j);
                         elements[i, j] = current_child.gameObject;
                     }
+                    else if (current_child.gameObject.GetComponent<BlackHole>()) {
+                        current_child.GetComponent<FieldElement>().pos = new Vector2i(i, j);
+                        elements[i, j] = current_child.gameObject;
+                        blackHoles.Add(current_child.gameObject);
+                    }
                 }
 
                 j++;

@@ -168,7 +168,9 @@ public class TutorialManager : MonoBehaviour {
                 c.a = 0;
             }
             tutorial_block_material.color = c;
-            tutorial_field_material.color = c;
+            var field_color = tutorial_field_material.color;
+            field_color.a = c.a;
+            tutorial_field_material.color = field_color;
 
             yield return new WaitForSeconds(0.1f);
         }
