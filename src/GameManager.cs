@@ -143,7 +143,7 @@ public class GameManager : MonoBehaviour, ChartBoostListener, PurchaserListener
         int minutes = 0;
         while (true){
             seconds = timer.get_seconds();
-            minutes = seconds / (int)60;
+            minutes = seconds / 60;
             seconds = (int) (seconds % 60f);
 
             string sc_txt;
