@@ -166,7 +166,7 @@ public class GameSaver : MonoBehaviour{
 	void create_save_data(){
 		user_data = new int[amount_levels,2];
 		for(int i = 0; i < user_data.GetLength(0);i++){
-			user_data[i,(int)dirs.STATE] = 0;
+			user_data[i,(int)dirs.STATE] = (int)LevelState.LOCKED;
 			user_data[i,(int)dirs.MOVES] = 0;
 		}
 		// New saves mark the first page (levels 0-5) NOT_PLAYABLE and then level 0 PLAYABLE, so
@@ -210,8 +210,8 @@ public class GameSaver : MonoBehaviour{
 		// path.
 		if(key == -1){return 0;}
 
-		int min_moves_2 = resource_data[key,0];
-		int min_moves_3 = resource_data[key,1];
+		int min_moves_2 = resource_data[key,(int)dirs.MIN_MOVES_2];
+		int min_moves_3 = resource_data[key,(int)dirs.MIN_MOVES_3];
 
 		// Zero stored moves means the level was never finished and gives no stars. With thresholds
 		// 12 (two stars) and 8 (three stars), 8 moves give 3, 10 give 2 and 13 give 1.
@@ -243,7 +243,7 @@ public class GameSaver : MonoBehaviour{
 
 
 	public void print_star_info(int level){
-		Debug.Log( resource_data[key(level),0] + "," + resource_data[key(level),1]);
+		Debug.Log( resource_data[key(level),(int)dirs.MIN_MOVES_2] + "," + resource_data[key(level),(int)dirs.MIN_MOVES_3]);
 	}
 
 	public void print_level_states(){
