@@ -123,7 +123,7 @@ public class GameManager : MonoBehaviour, ChartBoostListener, PurchaserListener
     public void watch_solution_ad(){
         bool success = ad_manager.show_reward_video();
         if(!success){
-            MobileNativeMessage msg = new MobileNativeMessage("No network", "No internet connection. Can not load video");
+            new MobileNativeMessage("No network", "No internet connection. Can not load video");
         }
     }
 

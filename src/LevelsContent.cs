@@ -172,7 +172,7 @@ public class LevelsContent : MonoBehaviour, ChartBoostListener,PurchaserListener
 
 		//show a native alert when no internet connection is available
 		if(!result){
-			var Alert = new MobileNativeMessage("No network", "No internet connection. Can not load video");
+			new MobileNativeMessage("No network", "No internet connection. Can not load video");
 		}
 		
 	}

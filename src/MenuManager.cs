@@ -86,8 +86,7 @@ public class MenuManager : MonoBehaviour {
 		// Steps alpha by 0.05, about 20 steps, and stops once it is clamped to 0 or 1.
 		do{
 			Color col = gameMaterial.color;
-			float alpha = col.a + dir * 0.05f;
-			col.a = alpha;
+			col.a += dir * 0.05f;
 			col.a = Mathf.Clamp01(col.a);
 			gameMaterial.color = col;
 			yield return new WaitForSeconds(0.01f);

@@ -35,11 +35,10 @@ public class SA_IdFactory  {
 	public static string RandomString {
 		get  {
 			var chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-			var result = new string(
+			return new string(
 				Enumerable.Repeat(chars, 8)
 					.Select(s => s[random.Next(s.Length)])
 					.ToArray());
-			return result;
 		}
 	}
 }

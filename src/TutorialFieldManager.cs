@@ -48,17 +48,14 @@ public class TutorialFieldManager : MonoBehaviour {
         elements = new GameObject[childs_rows, childs_cols];
 		int i = 0;
 		int j = 0;
-		GameObject currentGO;
 
         // fill blocks, goals and turners
         foreach (Transform row_transform in transform) {
 			foreach (Transform col_transform in row_transform) {
-				
-				currentGO = col_transform.gameObject;
 
-                // Each cell holds the tile object unless a turner sits on it, in which case the
-                // turner replaces it so isOnRotatingField can find it.
-                elements[i, j] = currentGO;
+                // Each cell holds the tile object unless a turner or black hole sits on it, in
+                // which case that element replaces it so isOnRotatingField and isBlackHole find it.
+                elements[i, j] = col_transform.gameObject;
 
                 if(col_transform.childCount > 0) {
                     Transform current_child = col_transform.GetChild(0);
